@@ -64,7 +64,7 @@ public static class ClientIni
 		// One-time backup of the original BEFORE changing it.
 		var bak = ini + ".back";
 		if (!File.Exists(bak)) File.Copy(ini, bak);
-		SetKey(ini, "ServerInfo.Url", "/globalpatch/v2/serverfile/" + url + "/globalpatch/v2/serverfile/");
+		SetKey(ini, "ServerInfo.Url", want);
 		return true;
 	}
 

@@ -2,8 +2,6 @@ using System.Net.Http.Json;
 
 namespace Ixralio.Launcher.Core;
 
-public enum InstallOutcome { Installed, Updated, AlreadyInstalled }
-
 public sealed class GameInstaller
 {
     private readonly HttpClient _http;

@@ -8,9 +8,6 @@ using System.Threading.Tasks;
 
 namespace Ixralio.Launcher.Core;
 
-/// <summary>What a package install is doing right now — drives the launcher's progress line.</summary>
-public enum InstallStage { Downloading, Verifying, Extracting, Done }
-
 public sealed record InstallProgress(InstallStage Stage, long Bytes, long Total);
 
 /// <summary>

@@ -18,4 +18,5 @@ public enum InstallStage
     Verifying,
     Extracting,
     Done,
+    Cleanup,
 }

@@ -16,6 +16,26 @@ public static class LanguageManager
     /// </summary>
     public static event EventHandler? LanguageChanged;
 
+    // Keys that HomeView reads. Pausing and HomePaused are the keys MainWindow shows for the same
+    // states; StatusSyncingUpdates is shown as it is.
+    public const string Logs = "ui.home.logs";
+    public const string Slots = "ui.home.slots";
+    public const string Refresh = "ui.home.refresh";
+    public const string RefreshingInfo = "ui.home.refreshing";
+    public const string Repair = "ui.home.repair";
+    public const string ReadyToInstall = "ui.home.ready-to-install";
+    public const string Running = "ui.home.running";
+    public const string StartSlot = "ui.home.start-slot";
+    public const string HomeReady = "ui.home.status.ready";
+    public static string HomePaused => StringTable.GetString103();
+    public const string StatusSyncingUpdates = "…";
+    public const string OnlinePlayers = "ui.home.online-players";
+    public const string Pause = "ui.home.pause";
+    public static string Pausing => StringTable.GetString100();
+    public const string Resume = "ui.home.resume";
+    public const string Retry = "ui.home.retry";
+    public const string LauncherUpdateAvailable = "ui.home.launcher-update-available";
+
     /// <summary>
     /// Portuguese is both the startup language and the detection fallback. Detection never writes
     /// this field, so it stays Portuguese until a caller assigns Current.

@@ -443,8 +443,8 @@ public partial class MainWindow : Window
         {
             var installed = package.Id switch
             {
-                "vcredist-2015-2022-x64" => probe.VcRuntimeVersion(true),
-                "vcredist-2015-2022-x86" => probe.VcRuntimeVersion(false),
+                "vc2022.x64" => probe.VcRuntimeVersion(true),
+                "vc2022.x86" => probe.VcRuntimeVersion(false),
                 _ => null
             };
             // An installed version newer than the package is refused. An equal version installs in
