@@ -23,11 +23,11 @@ public sealed class LaunchFlow
     /// <summary>A slot's own client folder; null means the primary one.</summary>
     public string? ClientDirOverride { get; init; }
 
-    /// <summary>When set, PrepareAsync writes the ServerInfo address into Client.ini.</summary>
-    public bool ApplyServerInfoUrl { get; init; }
+    /// <summary>When set (the default for a real launch), PrepareAsync writes the ServerInfo address into Client.ini.</summary>
+    public bool ApplyServerInfoUrl { get; init; } = true;
 
-    /// <summary>When set, the configured loader starts the game.</summary>
-    public bool RunLoader { get; init; }
+    /// <summary>When set (the default for a real launch), the configured loader starts the game.</summary>
+    public bool RunLoader { get; init; } = true;
 
     public string ClientDir => Resolve(ClientDirOverride ?? _config.Game.ClientDir);
 
