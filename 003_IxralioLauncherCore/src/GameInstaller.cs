@@ -25,10 +25,7 @@ public sealed class GameInstaller
         string clientDir, string executableRelPath,
         IProgress<InstallProgress>? progress, CancellationToken ct)
     {
-        // The client only counts as installed if the executable exists and no incomplete-install
-        // marker is present.
-        bool installed = File.Exists(Path.Combine(clientDir, executableRelPath))
-                         && !PackageInstaller.IsIncomplete(clientDir);
+        bool installed = IsInstalled(clientDir, executableRelPath);
         int localRev = GameInstaller.ReadLocalRevision(clientDir);
 
         // A negative local revision on an installed client skips the manifest fetch entirely, so
@@ -62,6 +59,13 @@ public sealed class GameInstaller
         await SetLocalRevisionAsync(clientDir, manifest.BuildRevision, ct);
         return InstallOutcome.Updated;
     }
+
+    /// <summary>
+    /// The client only counts as installed if the executable exists and no incomplete-install
+    /// marker is present.
+    /// </summary>
+    public static bool IsInstalled(string clientDir, string executableRelPath) =>
+        File.Exists(Path.Combine(clientDir, executableRelPath)) && !PackageInstaller.IsIncomplete(clientDir);
 
     public static int ReadLocalRevision(string clientDir) => ClientIni.ReadRevision(clientDir);
 

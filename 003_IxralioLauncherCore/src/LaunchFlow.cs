@@ -34,8 +34,7 @@ public sealed class LaunchFlow
     public string? ClientFolderFor(int index) =>
         _config.Game.ClientFolders.TryGetValue(index.ToString(), out var folder) && !string.IsNullOrWhiteSpace(folder) ? folder : null;
 
-    public bool IsClientInstalled(string build) =>
-        File.Exists(Path.Combine(ClientDir, Executable(build))) && !PackageInstaller.IsIncomplete(ClientDir);
+    public bool IsClientInstalled(string build) => GameInstaller.IsInstalled(ClientDir, Executable(build));
 
     /// <summary>Installs or patches the client; returns the executable's full path and what was done.</summary>
     public async Task<(string Exe, InstallOutcome Outcome)> EnsureClientAsync(string build,
