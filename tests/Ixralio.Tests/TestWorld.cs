@@ -50,8 +50,7 @@ internal sealed class FakeHttp(Func<HttpRequestMessage, HttpResponseMessage> res
     {
         var from = request.Headers.Range?.Ranges.First().From;
         if (from is null) return Bytes(bytes);
-        var response = Bytes(bytes[(int)from.Value..], HttpStatusCode.PartialContent);
-        return response;
+        return Bytes(bytes[(int)from.Value..], HttpStatusCode.PartialContent);
     }
 }
 

@@ -44,8 +44,8 @@ public sealed class LauncherUpdateClient
     {
         var url = Environment.GetEnvironmentVariable(UrlVariable);
         if (string.IsNullOrWhiteSpace(url)) return null;
-        var json = await (await GetAsync(url, ct)).ReadAsByteArrayAsync(ct);
-        var signature = await (await GetAsync(url + ".sig", ct)).ReadAsStringAsync(ct);
+        var json = await GetAsync(url, ct);
+        var signature = System.Text.Encoding.UTF8.GetString(await GetAsync(url + ".sig", ct));
         var release = Parse(json, signature, url);
         return Version.Parse(release.Version) > Version.Parse(currentVersion) ? release : null;
     }
@@ -82,12 +82,12 @@ public sealed class LauncherUpdateClient
         return new LauncherRelease(version, files, json, signature);
     }
 
-    private async Task<HttpContent> GetAsync(string url, CancellationToken ct)
+    private async Task<byte[]> GetAsync(string url, CancellationToken ct)
     {
         using var request = new HttpRequestMessage(HttpMethod.Get, url);
         request.Headers.UserAgent.ParseAdd(_userAgent);
-        var response = await _http.SendAsync(request, ct);
+        using var response = await _http.SendAsync(request, ct);
         response.EnsureSuccessStatusCode();
-        return response.Content;
+        return await response.Content.ReadAsByteArrayAsync(ct);
     }
 }
