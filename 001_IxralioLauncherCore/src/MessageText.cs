@@ -1,15 +1,14 @@
 namespace Ixralio.Launcher.Core.Messages;
 
 /// <summary>
-/// Numbered text holder, like the app's StringTable: a slot is filled only by the hidden data,
-/// which is not in this source. GetText20 is the live-tree folder name that EngineDriver's own
-/// comment states; GetText21 (the registry key) is stated nowhere and reads its hidden slot.
+/// Numbered text holder, like the app's StringTable: each slot is filled only by the hidden data,
+/// which is not in this source, so every getter reads its hidden slot and no text is given here.
 /// </summary>
 public static class MessageText
 {
     internal static string[] Cache = null!;
 
-    public static string GetText20() => "LIVE";
+    public static string GetText20() => Cache[20];
 
     public static string GetText21() => Cache[21];
 }

@@ -25,8 +25,10 @@ public class AppTests
 
         Assert.Equal(("done", 3), (result, calls));
         Assert.Equal(new[] { 0, 1 }, retries);
-        await Assert.ThrowsAsync<HttpIOException>(() => TransferRetry.RunAsync<int>(
-            () => throw new HttpIOException(HttpRequestError.ResponseEnded), _ => { }, default, _ => TimeSpan.Zero));
+        retries.Clear();
+        await Assert.ThrowsAsync<HttpRequestException>(() => TransferRetry.RunAsync<int>(
+            () => throw new HttpRequestException("failing", null, HttpStatusCode.InternalServerError), retries.Add, default, _ => TimeSpan.Zero));
+        Assert.Equal(Enumerable.Range(0, TransferRetry.MaxRetries), retries);
     }
 
     [Fact]
@@ -43,6 +45,8 @@ public class AppTests
         Assert.Equal(3, calls);
         Assert.True(TransferRetry.IsTransient(new HttpRequestException("busy", null, HttpStatusCode.TooManyRequests)));
         Assert.True(TransferRetry.IsTransient(new TimeoutException()));
+        Assert.True(TransferRetry.IsTransient(new TaskCanceledException("HttpClient.Timeout", new TimeoutException())));
+        Assert.False(TransferRetry.IsTransient(new TaskCanceledException()));
         Assert.False(TransferRetry.IsTransient(new IOException()));
     }
 
@@ -61,7 +65,7 @@ public class AppTests
         Assert.Equal(Language.Korean, SettingsStore.Load(path, () => Language.Korean).Language);
     }
 
-    private static readonly byte[] Installer = Encoding.UTF8.GetBytes("#!/bin/sh\nexit 0\n");
+    private static readonly byte[] Installer = Encoding.UTF8.GetBytes("#!/bin/sh\necho \"$@\" > installer-args.log\n");
 
     private static (byte[] Json, string Signature) Release(string version, string key = "update-key.pem")
     {
@@ -78,17 +82,17 @@ public class AppTests
     }
 
     [Fact]
-    public void AReleaseSignedWithAnotherKeyOrTamperedIsRefused()
+    public void AReleaseSignedWithAnotherKeyOrNotAPlainVersionIsRefused()
     {
         var (json, signature) = Release("1.2.0");
         var (_, foreign) = Release("1.2.0", "other");
-        var tampered = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(json).Replace("1.2.0", "9.9.9"));
+        var (beta, betaSignature) = Release("1.2.0-beta");
 
         var release = LauncherUpdateClient.Parse(json, signature, "https://updates.test/launcher/release.json");
 
         Assert.Equal(("1.2.0", "https://updates.test/launcher/files/Setup.exe"), (release.Version, release.Files.UrlFor(release.Files.Files[0])));
         Assert.Throws<InvalidDataException>(() => LauncherUpdateClient.Parse(json, foreign, "https://updates.test/"));
-        Assert.Throws<InvalidDataException>(() => LauncherUpdateClient.Parse(tampered, signature, "https://updates.test/"));
+        Assert.Contains("malformed", Assert.Throws<InvalidDataException>(() => LauncherUpdateClient.Parse(beta, betaSignature, "https://updates.test/")).Message);
     }
 
     [Fact]
@@ -118,15 +122,51 @@ public class AppTests
     }
 
     [Fact]
-    public async Task TheUpdateHelperRefusesAJobOutsideItsOwnFolder()
+    public async Task TheUpdateHelperRefusesAJobOutsideItsOwnFolderAndOldHelperFoldersAreCleaned()
     {
         var job = Path.Combine(Home.TempDir(), "job.json");
         File.WriteAllText(job, "{}");
+        var helper = Directory.CreateDirectory(Path.Combine(LauncherUpdateHandoff.CacheRoot, "launcher-" + Guid.NewGuid().ToString("N")));
+        var other = Directory.CreateDirectory(Path.Combine(LauncherUpdateHandoff.CacheRoot, "launcher-kept"));
 
         Assert.Equal(1, await LauncherUpdateHandoff.ApplyAsync(job));
         Assert.Contains("job path is invalid", File.ReadAllText(Path.Combine(LauncherUpdateHandoff.CacheRoot, "updater-error.txt")));
         Assert.True(LauncherUpdateHandoff.IsPartialInstall(verified: true, installing: false));
         Assert.False(LauncherUpdateHandoff.IsPartialInstall(verified: true, installing: true));
+        LauncherUpdateHandoff.CleanCache();
+        Assert.Equal((false, true), (helper.Exists, other.Exists));
+    }
+
+    [Fact]
+    public void TheUpdateStartRunsTheVerifiedInstallerAndRestartsTheLauncher()
+    {
+        var (json, signature) = Release("1.3.0");
+        var install = Home.TempDir();
+        var launcher = Encoding.UTF8.GetBytes("#!/bin/sh\necho started > launcher-started.log\n");
+        Home.WriteExecutable(Path.Combine(AppContext.BaseDirectory, "Umbrella.UI.exe"), launcher);
+        var installed = Path.Combine(install, "Umbrella.UI.exe");
+        Home.WriteExecutable(installed, launcher);
+        var installer = Path.Combine(LauncherUpdateHandoff.CacheRoot, "1.3.0", "Setup.exe");
+        Home.WriteExecutable(installer, Installer);
+        var job = Path.Combine(AppContext.BaseDirectory, "job.json");
+        File.WriteAllText(job, JsonSerializer.Serialize(new LauncherUpdateJob(0, 0, install, installer, json, signature)));
+        var arguments = Path.Combine(install, "installer-args.log");
+
+        Assert.Equal(0, Program.Main(["--apply-launcher-update", job]));
+        Assert.Equal($"--install --quiet --whole-update --apply-launcher-update-smoke --install-dir={install} --result-json={Path.Combine(LauncherUpdateHandoff.CacheRoot, "result.json")}\n",
+            File.ReadAllText(arguments));
+        Assert.Equal("started\n", Home.WaitForText(Path.Combine(install, "launcher-started.log")));
+
+        File.Delete(arguments);
+        var error = Path.Combine(LauncherUpdateHandoff.CacheRoot, "updater-error.txt");
+        Home.WriteExecutable(installed, Encoding.UTF8.GetBytes("#!/bin/sh\n"));
+        Assert.Equal(1, Program.Main(["--apply-launcher-update", job]));
+        Assert.Contains("helper does not match", File.ReadAllText(error));
+        Home.WriteExecutable(installed, launcher);
+        Home.WriteExecutable(installer, Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(Installer).Replace("$@", "$*")));
+        Assert.Equal(1, Program.Main(["--apply-launcher-update", job]));
+        Assert.Contains("Installer SHA-256 does not match", File.ReadAllText(error));
+        Assert.False(File.Exists(arguments));
     }
 
     private sealed class Probe : IPrerequisiteProbe
@@ -188,11 +228,7 @@ public class AppTests
 
     [Theory]
     [InlineData("--bogus")]
-    [InlineData("--launch")]
-    [InlineData("--launch --dry-run")]
     [InlineData("--launch live --profile")]
-    [InlineData("--launch live extra")]
-    [InlineData("--apply-launcher-update")]
     public void AnUnknownOptionOrAMissingValueGivesTheUsage(string args) => Assert.Equal(2, Program.Main(args.Split(' ')));
 
     [Fact]

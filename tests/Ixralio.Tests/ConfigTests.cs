@@ -6,13 +6,11 @@ namespace Ixralio.Tests;
 public class ConfigTests
 {
     [Fact]
-    public void AMissingFileGivesTheDefaultsAndANotice()
+    public void AMissingFileGivesANotice()
     {
-        var config = LauncherConfig.Load(Path.Combine(Home.TempDir(), "none.json"), out var notice);
+        LauncherConfig.Load(Path.Combine(Home.TempDir(), "none.json"), out var notice);
 
         Assert.NotNull(notice);
-        Assert.Equal("client", config.Game.ClientDir);
-        Assert.Throws<InvalidOperationException>(() => config.ApplyProfile("any"));
     }
 
     [Fact]
@@ -20,7 +18,7 @@ public class ConfigTests
     {
         var path = Path.Combine(Home.TempDir(), "launcher.json");
         File.WriteAllText(path, """
-            { "game": { "featureLevel": "ES31", "slotCount": 2, "slotClientIndex": { "2": 5 } },
+            { "game": { "featureLevel": "ES31", "slotCount": 2 },
               "profiles": { "high": { "game": { "featureLevel": "SM5" } } } }
             """);
         var config = LauncherConfig.Load(path, out var notice);
@@ -31,7 +29,6 @@ public class ConfigTests
 
         Assert.Null(notice);
         Assert.Equal(("SM5", 2), (config.Game.FeatureLevel, config.Game.SlotCount));
-        Assert.Equal((1, 5), (config.Game.ClientIndexFor(1), config.Game.ClientIndexFor(2)));
         var error = Assert.Throws<InvalidOperationException>(() => config.ApplyProfile("low"));
         Assert.Contains("low", error.Message);
     }

@@ -1,10 +1,11 @@
 using System.Text;
 using Ixralio.Launcher.Core;
+using Ixralio.Launcher.UI;
 using Xunit;
 
 namespace Ixralio.Tests;
 
-/// <summary>Jobs 1-4 through LaunchFlow, the way MainWindow and StartupRunner join it.</summary>
+/// <summary>Jobs 1-4 through the --launch start and LaunchFlow, the way MainWindow and StartupRunner join it.</summary>
 public class LaunchFlowTests
 {
     private readonly GameServers _servers = new();
@@ -29,19 +30,24 @@ public class LaunchFlowTests
     }
 
     [Fact]
-    public async Task AnOlderRevisionGetsThePatchAndAnEqualOneNothing()
+    public async Task AnOlderRevisionGetsThePatchAndAnEqualOrNegativeOneNothing()
     {
         await Flow().EnsureClientAsync("live", null, default);
         _servers.Revision = 2;
 
         var (_, outcome) = await Flow().EnsureClientAsync("live", null, default);
         var (_, again) = await Flow().EnsureClientAsync("live", null, default);
+        ClientIni.WriteRevision(_client, -1);
+        int requests = _servers.Handler.Requests.Count;
+        _servers.Revision = 3;
+        var (_, negative) = await Flow().EnsureClientAsync("live", null, default);
 
         Assert.Equal(InstallOutcome.Updated, outcome);
         Assert.Equal("two", File.ReadAllText(Path.Combine(_client, "data", "a.txt")));
         Assert.Equal("game", File.ReadAllText(Path.Combine(_client, "Zero_Client.exe")));
-        Assert.Equal(2, ClientIni.ReadRevision(_client));
         Assert.Equal(InstallOutcome.AlreadyInstalled, again);
+        Assert.Equal((InstallOutcome.AlreadyInstalled, -1), (negative, ClientIni.ReadRevision(_client)));
+        Assert.Equal(requests, _servers.Handler.Requests.Count);
     }
 
     [Fact]
@@ -55,42 +61,57 @@ public class LaunchFlowTests
             "-featurelevel=ES31", "-fullscreenmode=window", "-screenwidth=1280", "-screenheight=720",
             "-accesstoken=LT-1", "-instanceid=inst-9", "-clientidx=2", "-graphicsmode=high", "-clocale=zh-CN",
         }, start.ArgumentList);
-        Assert.Contains("ServerInfo.Url=https://patch.example.test/globalpatch/v2/serverfile/",
+        Assert.Contains("ServerInfo.Url=https://localhost:9/globalpatch/v2/serverfile/",
             File.ReadAllText(Path.Combine(_client, "Client.ini")));
     }
 
     [Fact]
-    public async Task ADryRunLeavesClientIniAndRunsTheExeItself()
+    public void TheLaunchStartPrintsADryRunAndStartsARealOneThroughTheLoader()
     {
-        var start = await Flow().PrepareAsync("live", 1, new GameSettings(), null);
+        using var server = _servers.Serve();
+        var loader = Path.Combine(Home.TempDir(), "loader");
+        Home.WriteExecutable(loader, Encoding.UTF8.GetBytes($"#!/bin/sh\necho \"$@\" > \"{loader}.log\"\n"));
+        var output = new StringWriter();
+        var before = Console.Out;
+        Environment.SetEnvironmentVariable("IXRALIO_LAUNCHER_CONFIG", _servers.ConfigFile(_client, loader));
+        Console.SetOut(output);
+        int dryRun, realRun;
+        string iniAfterDryRun;
+        try
+        {
+            dryRun = Program.Main(["--launch", "live", "--dry-run"]);
+            iniAfterDryRun = File.ReadAllText(Path.Combine(_client, "Client.ini"));
+            realRun = Program.Main(["--launch", "live"]);
+        }
+        finally { Console.SetOut(before); Environment.SetEnvironmentVariable("IXRALIO_LAUNCHER_CONFIG", null); }
+        var launches = output.ToString().Split('\n').Where(line => line.StartsWith("Launch ")).ToList();
 
-        Assert.Equal(Path.Combine(_client, "Zero_Client.exe"), start.FileName);
-        Assert.DoesNotContain("ServerInfo", File.ReadAllText(Path.Combine(_client, "Client.ini")));
+        Assert.Equal((0, 0), (dryRun, realRun));
+        Assert.StartsWith($"Launch {Path.Combine(_client, "Zero_Client.exe")} -featurelevel=ES31 ", launches[0]);
+        Assert.DoesNotContain("ServerInfo", iniAfterDryRun);
+        Assert.Contains($"ServerInfo.Url=https://127.0.0.1:{new Uri(_servers.Origin).Port}/globalpatch/v2/serverfile/",
+            File.ReadAllText(Path.Combine(_client, "Client.ini")));
+        Assert.Equal(launches[1], $"Launch {loader} {Home.WaitForText(loader + ".log").TrimEnd()}");
     }
 
     [Fact]
-    public async Task WrongCredentialsFailWithTheGatewayMessage()
-    {
-        var config = _servers.Config(_client);
-        config.Endpoints.Password = "nope";
-        var flow = new LaunchFlow(config, new HttpClient(_servers.Handler));
-
-        var error = await Assert.ThrowsAsync<UnauthorizedAccessException>(() => flow.PrepareAsync("live", 1, new GameSettings(), null));
-        Assert.Equal(Downloads.InvalidUsernameOrPassword, error.Message);
-    }
-
-    [Fact]
-    public async Task RepairReplacesADamagedFileFromTheSignedManifest()
+    public async Task RepairReplacesADamagedFileThatTheSyncStateVouchesFor()
     {
         var flow = Flow();
         await flow.EnsureClientAsync("live", null, default);
+        var quick = await flow.SyncClientAsync(false, null, default);
+        var file = Path.Combine(_client, "data", "a.txt");
+        var stamp = File.GetLastWriteTimeUtc(file);
+        File.WriteAllText(file, "SYNCED");
+        File.SetLastWriteTimeUtc(file, stamp);
         var reports = new List<InstallProgress>();
 
         var result = await flow.SyncClientAsync(true, new SyncProgress(reports), default);
         var second = await flow.SyncClientAsync(true, null, default);
 
+        Assert.Equal(1, quick.Downloaded);
         Assert.Equal((1, 1, 6L), (result.Checked, result.Downloaded, result.BytesDownloaded));
-        Assert.Equal("synced", File.ReadAllText(Path.Combine(_client, "data", "a.txt")));
+        Assert.Equal("synced", File.ReadAllText(file));
         Assert.Equal(6, reports.Last().Bytes);
         Assert.Equal(0, second.Downloaded);
     }

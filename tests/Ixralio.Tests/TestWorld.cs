@@ -21,11 +21,27 @@ internal static class Home
     internal static void Init()
     {
         var home = Directory.CreateTempSubdirectory("ixralio-home-").FullName;
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, "config"));
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, "data"));
+        // The folders must exist: GetFolderPath answers "" for a missing one.
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(home, "config")).FullName);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(home, "data")).FullName);
     }
 
     public static string TempDir() => Directory.CreateTempSubdirectory("ixralio-test-").FullName;
+
+    public static void WriteExecutable(string path, byte[] bytes)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        File.WriteAllBytes(path, bytes);
+        if (!OperatingSystem.IsWindows()) File.SetUnixFileMode(path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+    }
+
+    /// <summary>Waits up to 10 s for a file that a started process writes, then reads it.</summary>
+    public static string WaitForText(string path)
+    {
+        for (int i = 0; i < 100 && !File.Exists(path); i++) Thread.Sleep(100);
+        Thread.Sleep(100);
+        return File.ReadAllText(path);
+    }
 }
 
 /// <summary>An HttpMessageHandler that answers through a function and records the requests.</summary>
@@ -60,7 +76,7 @@ internal sealed class FakeHttp(Func<HttpRequestMessage, HttpResponseMessage> res
 /// </summary>
 internal sealed class GameServers
 {
-    public const string Origin = "http://localhost:9";
+    public string Origin { get; private set; } = "http://localhost:9";
     public ECDsa ManifestKey { get; } = ECDsa.Create(ECCurve.NamedCurves.nistP256);
     public int Revision { get; set; } = 1;
     public Dictionary<string, string> BaseFiles { get; } = new() { ["Zero_Client.exe"] = "game", ["data/a.txt"] = "one" };
@@ -71,12 +87,14 @@ internal sealed class GameServers
 
     public GameServers() => Handler = new FakeHttp(Respond);
 
-    public LauncherConfig Config(string clientDir)
+    public LauncherConfig Config(string clientDir) => LauncherConfig.Load(ConfigFile(clientDir), out _);
+
+    public string ConfigFile(string clientDir, string loader = "/opt/loader.exe")
     {
         var path = Path.Combine(Home.TempDir(), "launcher.json");
         File.WriteAllText(path, JsonSerializer.Serialize(new
         {
-            serverInfoUrl = "https://patch.example.test/",
+            serverInfoUrl = Origin + "/",
             endpoints = new
             {
                 versionManifest = Origin + "/version",
@@ -87,9 +105,40 @@ internal sealed class GameServers
                 username = "player",
                 password = "secret",
             },
-            game = new { clientDir, executable = "Zero_Client.exe", featureLevel = "ES31", loader = "/opt/loader.exe" },
+            game = new { clientDir, executable = "Zero_Client.exe", featureLevel = "ES31", loader },
         }));
-        return LauncherConfig.Load(path, out _);
+        return path;
+    }
+
+    /// <summary>
+    /// Serves the same routes over real HTTP on 127.0.0.1 and a free port, for the program's own
+    /// HttpClient; Origin then names that server.
+    /// </summary>
+    public IDisposable Serve()
+    {
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        Origin = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}";
+        probe.Stop();
+        var listener = new HttpListener { Prefixes = { Origin + "/" } };
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                var context = await listener.GetContextAsync();
+                var request = new HttpRequestMessage(new HttpMethod(context.Request.HttpMethod), Origin + context.Request.RawUrl)
+                { Content = new StreamContent(context.Request.InputStream) };
+                foreach (var name in context.Request.Headers.AllKeys)
+                    if (!request.Headers.TryAddWithoutValidation(name!, context.Request.Headers[name]))
+                        request.Content.Headers.TryAddWithoutValidation(name!, context.Request.Headers[name]);
+                using var response = Respond(request);
+                context.Response.StatusCode = (int)response.StatusCode;
+                await response.Content.CopyToAsync(context.Response.OutputStream);
+                context.Response.Close();
+            }
+        });
+        return listener;
     }
 
     private HttpResponseMessage Respond(HttpRequestMessage request)

@@ -860,7 +860,7 @@ public partial class MainWindow : Window
                 Log.Info(StringTable.GetCachedString1665());
                 int enginePid = await EngineDriver.StartSlotAsync(
                     config.Game.EnginePath, slot, config.Game.EngineButtonText,
-                    msg => home.SetStatus(msg), default, config.Game.EngineSha256,
+                    msg => Dispatcher.UIThread.Post(() => home.SetStatus(msg)), default, config.Game.EngineSha256,
                     config.Game.EngineInstallButtonText, config.Game.EngineCloseAfterSeconds);
                 slotPids[slot] = enginePid;
                 SlotState.Register(slot, enginePid);
@@ -923,8 +923,8 @@ public partial class MainWindow : Window
                     slotPids[slot] = pid;
                     SlotState.Register(slot, pid);
                     Log.Info($"{StringTable.GetCachedString1533()}{slot}{StringTable.GetCachedString1645()}{pid}{StringTable.GetCachedString1646()}{launcherPid}{StringTable.GetCachedString1524()}");
+                    WatchSlot(slot, pid);
                 });
-                WatchSlot(slot, pid);
                 return;
             }
         }

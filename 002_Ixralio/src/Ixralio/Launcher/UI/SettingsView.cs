@@ -5,8 +5,8 @@ using Ixralio.Launcher.Core;
 namespace Ixralio.Launcher.UI;
 
 /// <summary>
-/// Settings page: UI language, game language, resolution, display mode and graphics API. Every
-/// change is saved at once.
+/// Settings page: UI language (each start hands the game the matching code), resolution, display
+/// mode and graphics API. Every change is saved at once.
 /// </summary>
 public sealed class SettingsView : ScrollViewer
 {
@@ -17,12 +17,11 @@ public sealed class SettingsView : ScrollViewer
     {
         _settings = settings;
         _stack.Children.Add(Palette.Header("ui.settings.title", "ui.settings.subtitle"));
-        var languages = LanguageManager.DisplayOrder.ToList();
-        Row("ui.settings.ui-language", languages.Select(LanguageManager.DisplayName), languages.IndexOf(LanguageManager.Current),
+        var languages = Enum.GetValues<Language>().ToList();
+        Row("ui.settings.ui-language",
+            languages.Select(l => GameOptions.Languages.FirstOrDefault(x => x.Code == LanguageManager.GameCode(l))?.NativeName ?? l.ToString()),
+            languages.IndexOf(LanguageManager.Current),
             i => { settings.Language = languages[i]; LanguageManager.Current = languages[i]; });
-        Row("ui.settings.game-language", GameOptions.Languages.Select(l => l.NativeName),
-            GameOptions.Languages.Select(l => l.Code).ToList().IndexOf(GameOptions.NormalizeLanguage(settings.Game.Language)),
-            i => settings.Game.Language = GameOptions.Languages[i].Code);
         Row("ui.settings.resolution", GameOptions.Resolutions.Select(r => $"{r.W} × {r.H}"),
             GameOptions.Resolutions.ToList().IndexOf((settings.Game.ResolutionX, settings.Game.ResolutionY)),
             i => (settings.Game.ResolutionX, settings.Game.ResolutionY) = GameOptions.Resolutions[i]);

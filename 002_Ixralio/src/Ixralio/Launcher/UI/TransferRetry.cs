@@ -37,6 +37,8 @@ public static class TransferRetry
         HttpRequestException { StatusCode: null } => true,
         HttpRequestException { StatusCode: HttpStatusCode code } => code == HttpStatusCode.TooManyRequests || (int)code >= 500,
         HttpIOException or TimeoutException => true,
+        // HttpClient reports its own Timeout as a cancellation wrapping a TimeoutException.
+        TaskCanceledException { InnerException: TimeoutException } => true,
         _ => false,
     };
 }

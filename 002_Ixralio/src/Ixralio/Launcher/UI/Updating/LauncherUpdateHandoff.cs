@@ -37,7 +37,7 @@ public static class LauncherUpdateHandoff
         }
         foreach (var directory in Directory.EnumerateDirectories(CacheRoot, "launcher-*"))
         {
-            if (Guid.TryParseExact(Path.GetFileName(directory)[7..], "N", out _) && !applicationPaths.Any(p => p.StartsWith(directory + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)))
+            if (Guid.TryParseExact(Path.GetFileName(directory)[9..], "N", out _) && !applicationPaths.Any(p => p.StartsWith(directory + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)))
             {
                 // A folder that cannot be deleted now is left for a later run.
                 try { Directory.Delete(directory, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
