@@ -73,7 +73,7 @@ public static class ClientIni
 	private static void SetKey(string path, string key, string value)
 	{
 		var c = File.ReadAllText(path);
-		var regex = new Regex(@"(?im)^\s*" + key + @"\s*=[^\r\n]*", RegexOptions.Multiline);
+		var regex = new Regex(@"(?im)^[ \t]*" + key + @"[ \t]*=[^\r\n]*", RegexOptions.Multiline);
 		var replacement = key + "=" + value;
 		// Any CRLF in the file makes CRLF the ending used for an appended key.
 		var nl = c.Contains("\r\n") ? "\r\n" : "\n";

@@ -18,7 +18,7 @@ internal static class DiskSpace
             var volume = new StringBuilder(32768);
             if (!GetVolumePathName(path, volume, volume.Capacity))
                 throw new Win32Exception(Marshal.GetLastWin32Error());
-            if (!GetDiskFreeSpaceEx(path, out var available, out _, out _))
+            if (!GetDiskFreeSpaceEx(volume.ToString(), out var available, out _, out _))
                 throw new Win32Exception(Marshal.GetLastWin32Error());
             // The free byte count is unsigned. Clamping keeps the cast from turning huge values
             // negative.

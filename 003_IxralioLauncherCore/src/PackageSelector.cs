@@ -9,21 +9,24 @@ public static class PackageSelector
     public static (string Key, PackageInfo Info)? TryPick(Dictionary<string, PackageInfo> pkgs,
                                                           IReadOnlyList<string> keys, string osVersion)
     {
-        // Keys are tried in caller order. The first key present in pkgs wins, so a later key is
-        // never reached once an earlier one matches.
+        // Keys are tried in caller order. The first key present in pkgs that fits the device wins,
+        // so a later key is reached only when no earlier one does.
+        string? tooNew = null;
         foreach (string k in keys)
             if (pkgs.TryGetValue(k, out var p))
             {
-                // A matched package whose minimum OS version is above the device's throws instead
-                // of falling through to the next key. An unparsable or blank version on either
-                // side skips the check.
+                // A matched package whose minimum OS version is above the device's falls through to
+                // the next key; when no later key fits, the first such package's error is thrown. An
+                // unparsable or blank version on either side skips the check.
                 if (!string.IsNullOrWhiteSpace(p.MinOsVersion) && Version.TryParse(p.MinOsVersion, out var min)
                     && Version.TryParse(Norm(osVersion), out var cur) && cur < min)
-                    throw new InvalidOperationException(
-                        $"Данные для {k} требуют iOS {p.MinOsVersion}+ — устройство на {osVersion}.");
+                {
+                    tooNew ??= $"Данные для {k} требуют iOS {p.MinOsVersion}+ — устройство на {osVersion}.";
+                    continue;
+                }
                 return (k, p);
             }
-        return null;
+        return tooNew is null ? null : throw new InvalidOperationException(tooNew);
     }
 
     /// <summary>Как TryPick, но обязательный пакет: без него — понятная ошибка.</summary>

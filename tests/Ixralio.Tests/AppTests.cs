@@ -171,7 +171,7 @@ public class AppTests
 
     private sealed class Probe : IPrerequisiteProbe
     {
-        public int? Release { get; set; } = GamePrerequisites.MinDotNetFourRelease;
+        public int? Release { get; set; } = 461808; // 4.7.2
         public Version? Vc { get; set; } = new(14, 40);
         public HashSet<string> Missing { get; } = new();
         public string SystemDirectory => "/sys32";

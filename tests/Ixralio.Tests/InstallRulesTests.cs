@@ -24,9 +24,13 @@ public class InstallRulesTests
     }
 
     [Fact]
-    public void APackageAboveTheOsVersionIsRefusedAndABareMajorVersionCompares()
+    public void APackageAboveTheOsVersionFallsToTheNextKeyOrIsRefusedAndABareMajorVersionCompares()
     {
         var packages = Packages(("k", "17.1"));
+        var keys = new PlatformInfo("macos", "arm64", "15.0").Keys("live");
+        var fallback = Packages(("live-macos-arm64", "16.0"), ("live-macos-arm64plain", ""));
+
+        Assert.Equal("live-macos-arm64plain", PackageSelector.TryPick(fallback, keys, "15.0")!.Value.Key);
 
         Assert.Throws<InvalidOperationException>(() => PackageSelector.TryPick(packages, ["k"], "17"));
         Assert.NotNull(PackageSelector.TryPick(packages, ["k"], "17.2"));

@@ -10,7 +10,7 @@ namespace Ixralio.Launcher.UI;
 public static class GamePrerequisites
 {
     public const string CatalogResourceName = "Ixralio.Launcher.UI.prerequisites.json";
-    public const int MinDotNetFourRelease = 528040;
+    public const int MinDotNetFourRelease = 378389;
     private static readonly string[] KnownIds = { "dotnet4.5", "vc2022.x64", "vc2022.x86", "directx9" };
     private static readonly string[] VcFiles =
     {

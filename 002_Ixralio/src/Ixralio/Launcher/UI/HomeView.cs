@@ -85,9 +85,8 @@ public sealed class HomeView : Grid
             slotGrid.Children.Add(slotButton);
         }
 
-        var logsButton = new Button
+        var logsButton = _logsButton = new Button
         {
-            Content = $"📋 {LanguageManager.Translate(LanguageManager.Logs)}",
             Padding = new Thickness(10, 4),
             FontSize = 10,
             HorizontalAlignment = HorizontalAlignment.Right,
@@ -134,6 +133,8 @@ public sealed class HomeView : Grid
         // paused or failed.
         _updateButton.IsEnabled = !_updateRunning && !TransferInProgress;
         _repairButton.Content = LanguageManager.Translate(LanguageManager.Repair);
+        _logsButton.Content = $"📋 {LanguageManager.Translate(LanguageManager.Logs)}";
+        _onlineText.Text = _online is int n ? string.Format(LanguageManager.Translate(LanguageManager.OnlinePlayers), n) : "";
         _repairButton.IsVisible = _gameInstalled && _repairAvailable;
         _repairButton.IsEnabled = !_updateRunning && _transferState == TransferViewState.None;
         UpdateTransferButtons();
@@ -212,8 +213,11 @@ public sealed class HomeView : Grid
     /// Null clears the text. Otherwise the count fills the first placeholder of the translated
     /// OnlinePlayers format.
     /// </summary>
-    public void SetOnline(int? online) =>
-        _onlineText.Text = online is int n ? string.Format(LanguageManager.Translate(LanguageManager.OnlinePlayers), n) : "";
+    public void SetOnline(int? online)
+    {
+        _online = online;
+        Rethrow();
+    }
 
     public void SetGameInstalled(bool installed)
     {
@@ -403,6 +407,8 @@ public sealed class HomeView : Grid
 
     private readonly Button _updateButton = Palette.Btn("", false, 46, 10.5);
     private readonly Button _repairButton = Palette.Btn("", false, 46, 10.5);
+    private Button _logsButton = null!;
+    private int? _online;
     private bool _repairAvailable;
     private readonly TextBlock _percentText = Palette.Text("", 22, Palette.Accent, true, null);
     private readonly TextBlock _statusText = Palette.Text("", 10, Palette.TextSecondary, false, null);
