@@ -3,15 +3,16 @@ using App.Text;
 namespace App.NameTables;
 
 /// <summary>
-/// Four label tables, each mapping the same source strings to one language's text. Nothing here
-/// picks a table. All four hold the same 77 keys in the same order, so a key added to one must be
-/// added to all four, or it is absent from the others. Keys are the strings StringTable returns,
+/// Label tables, each mapping the same source strings to one language's text: this file holds the
+/// Traditional Chinese, Japanese, Korean and Thai ones, the class's other files the rest. Nothing
+/// here picks a table. All of them hold the same 77 keys in the same order, so a key added to one
+/// must be added to all, or it is absent from the others. Keys are the strings StringTable returns,
 /// matched with the default ordinal, case-sensitive comparer. readonly stops only reassignment of
-/// the fields; the dictionaries' contents can still be changed. All four are built when the class
-/// is first used. An exception from any StringTable call here surfaces as a
+/// the fields; the dictionaries' contents can still be changed. All of them are built when the
+/// class is first used. An exception from any StringTable call here surfaces as a
 /// TypeInitializationException on that access and every later one.
 /// </summary>
-internal static class Translations
+internal static partial class Translations
 {
     /// <summary>
     /// These entries use indexer initialisers, so a repeated key overwrites the earlier entry
@@ -22,7 +23,7 @@ internal static class Translations
     /// here. Their link targets, GetString110, GetString112 and GetString114, are not keys in any
     /// table.
     /// </summary>
-    public static readonly System.Collections.Generic.Dictionary<string, string> PrimaryLabels = new()
+    public static readonly System.Collections.Generic.Dictionary<string, string> ChineseTraditional = new()
     {
         [StringTable.GetString127()] = StringTable.GetString128(), [StringTable.GetString70()] = StringTable.GetString129(), [StringTable.GetString69()] = StringTable.GetString130(),
         [StringTable.GetString131()] = StringTable.GetString132(), [StringTable.GetString133()] = StringTable.GetString134(), [StringTable.GetString135()] = StringTable.GetString136(),
@@ -53,13 +54,13 @@ internal static class Translations
     };
 
     /// <summary>
-    /// Same keys as PrimaryLabels. Six values are identical to PrimaryLabels, so those labels read
+    /// Same keys as ChineseTraditional. Six values are identical to ChineseTraditional, so those labels read
     /// the same in both: GetString70 to GetString129, GetString137 and GetString199 to
     /// GetString138, GetString143 to GetString144, GetString145 to GetString146, and GetString169
     /// to GetString170. Within this table, GetString107 and GetString133 share GetString262, and
     /// GetString116 and GetString135 share GetString263.
     /// </summary>
-    public static readonly System.Collections.Generic.Dictionary<string, string> SecondaryLabels = new()
+    public static readonly System.Collections.Generic.Dictionary<string, string> Japanese = new()
     {
         [StringTable.GetString127()] = StringTable.GetString259(), [StringTable.GetString70()] = StringTable.GetString129(), [StringTable.GetString69()] = StringTable.GetString260(),
         [StringTable.GetString131()] = StringTable.GetString261(), [StringTable.GetString133()] = StringTable.GetString262(), [StringTable.GetString135()] = StringTable.GetString263(),
@@ -91,12 +92,12 @@ internal static class Translations
 
     /// <summary>
     /// Same keys again. GetString70, GetString143 and GetString145 keep the values used in both
-    /// earlier tables. GetString141 maps to GetString265, as in SecondaryLabels. GetString107 and
+    /// earlier tables. GetString141 maps to GetString265, as in Japanese. GetString107 and
     /// GetString133 share GetString331, GetString116 and GetString135 share GetString332, and
     /// GetString137 and GetString199 share GetString333. From the GetString218 key onward, values
     /// come from LoadString accessors while the keys still come from GetString accessors.
     /// </summary>
-    public static readonly System.Collections.Generic.Dictionary<string, string> TertiaryLabels = new()
+    public static readonly System.Collections.Generic.Dictionary<string, string> Korean = new()
     {
         [StringTable.GetString127()] = StringTable.GetString328(), [StringTable.GetString70()] = StringTable.GetString129(), [StringTable.GetString69()] = StringTable.GetString329(),
         [StringTable.GetString131()] = StringTable.GetString330(), [StringTable.GetString133()] = StringTable.GetString331(), [StringTable.GetString135()] = StringTable.GetString332(),
@@ -128,11 +129,11 @@ internal static class Translations
 
     /// <summary>
     /// Same keys again. GetString70, GetString143 and GetString145 map to the same value in all
-    /// four tables, so editing those texts changes every language at once. GetString107 and
+    /// four tables of this file, so editing those texts changes every language at once. GetString107 and
     /// GetString133 share LoadString401, GetString116 and GetString135 share LoadString402, and
     /// GetString137 and GetString199 share LoadString403.
     /// </summary>
-    public static readonly System.Collections.Generic.Dictionary<string, string> QuaternaryLabels = new()
+    public static readonly System.Collections.Generic.Dictionary<string, string> Thai = new()
     {
         [StringTable.GetString127()] = StringTable.LoadString398(), [StringTable.GetString70()] = StringTable.GetString129(), [StringTable.GetString69()] = StringTable.LoadString399(),
         [StringTable.GetString131()] = StringTable.LoadString400(), [StringTable.GetString133()] = StringTable.LoadString401(), [StringTable.GetString135()] = StringTable.LoadString402(),

@@ -127,7 +127,7 @@ public static class LanguageManager
     /// missing entry throws KeyNotFoundException during type initialization. The inline tables hold
     /// only the keys listed here; BuildTable adds the rest from the static constructor, which runs
     /// after this initializer. Build's Add calls also go into the dictionaries taken from
-    /// Translations and the name tables.
+    /// Translations.
     /// </summary>
     private static readonly Dictionary<Language, Dictionary<string, string>> Table = new()
     {
@@ -425,15 +425,15 @@ public static class LanguageManager
             [StringTable.GetString255()] = StringTable.LoadString744(),
             [StringTable.GetString257()] = StringTable.LoadString745(),
         },
-        [Language.ChineseTraditional] = Translations.PrimaryLabels,
-        [Language.Japanese] = Translations.SecondaryLabels,
-        [Language.Korean] = Translations.TertiaryLabels,
-        [Language.Thai] = Translations.QuaternaryLabels,
-        [Language.Indonesian] = SecondaryNameTables.AltPrimaryMap,
-        [Language.Vietnamese] = SecondaryNameTables.AltSecondaryMap,
-        [Language.German] = PrimaryNameTables.PrimaryMap,
-        [Language.Spanish] = PrimaryNameTables.SecondaryMap,
-        [Language.Russian] = PrimaryNameTables.TertiaryMap,
+        [Language.ChineseTraditional] = Translations.ChineseTraditional,
+        [Language.Japanese] = Translations.Japanese,
+        [Language.Korean] = Translations.Korean,
+        [Language.Thai] = Translations.Thai,
+        [Language.Indonesian] = Translations.Indonesian,
+        [Language.Vietnamese] = Translations.Vietnamese,
+        [Language.German] = Translations.German,
+        [Language.Spanish] = Translations.Spanish,
+        [Language.Russian] = Translations.Russian,
     };
 
     /// <summary>
