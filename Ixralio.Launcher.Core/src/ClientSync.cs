@@ -155,7 +155,7 @@ public sealed class ClientSync
             }
 
             return NewSpaceError(units[0].Need, units[0].Space, cause);
-        } catch (Exception roll) when (roll is IOException or UnauthorizedAccessException or Win32Exception) {
+        } catch (Exception probeError) when (probeError is IOException or UnauthorizedAccessException or Win32Exception) {
             // If probing fails while reporting, a plain write failure is still thrown, with the
             // original error kept as its cause.
             return new IOException(LauncherMessages.FileWriteFailed, cause);
@@ -167,10 +167,10 @@ public sealed class ClientSync
     private static IOException NewSpaceError(long required, long available, Exception? cause = null)
     {
         return new IOException(
-            $"{LauncherMessages.DiskFull1}{required}{LauncherMessages.DiskFull2}{available}{LauncherMessages.DiskFull3}",
+            $"{LauncherMessages.NotEnoughSpace}{required}{LauncherMessages.BytesNeededAnd}{available}{LauncherMessages.BytesFree}",
             cause)
         {
-            Data = { [LauncherMessages.DiskFull4] = required, [LauncherMessages.DiskFull5] = available },
+            Data = { [LauncherMessages.RequiredBytesKey] = required, [LauncherMessages.AvailableBytesKey] = available },
         };
     }
 
@@ -217,7 +217,7 @@ public sealed class ClientSync
     {
         String local = Path.GetFullPath(Path.Combine(root, f.Path.Replace('/', Path.DirectorySeparatorChar)));
         if (!local.StartsWith(root, StringComparison.Ordinal))
-            throw new InvalidDataException(LauncherMessages.Unsafe1 + f.Path);
+            throw new InvalidDataException(LauncherMessages.PathEscapesClient + f.Path);
         return local;
     }
 
@@ -244,7 +244,7 @@ public sealed class ClientSync
             String path = Path.Combine(dir, StateFile);
             // Deserialize returns null for a JSON "null" document. Only JsonException is absorbed;
             // read errors still propagate.
-            return File.Exists(path) == false ? new Dictionary<string, Stamp>()
+            return !File.Exists(path) ? new Dictionary<string, Stamp>()
                 : JsonSerializer.Deserialize<Dictionary<string, Stamp>>(File.ReadAllText(path))
                   ?? new Dictionary<string, Stamp>();
         } catch (JsonException) {
@@ -259,7 +259,7 @@ public sealed class ClientSync
         String path = Path.Combine(dir, StateFile);
         // A fresh GUID per save, together with CreateNew, keeps two saves from sharing one temp
         // file.
-        String temp = path + LauncherMessages.PendingInfix + Guid.NewGuid().ToString(LauncherMessages.Staged) + LauncherMessages.PendingSuffix;
+        String temp = path + LauncherMessages.PendingInfix + Guid.NewGuid().ToString(LauncherMessages.TempGuidFormat) + LauncherMessages.PendingSuffix;
         try {
             using (var output = new FileStream(temp, FileMode.CreateNew, FileAccess.Write, FileShare.None))
             using (var writer = new StreamWriter(output))

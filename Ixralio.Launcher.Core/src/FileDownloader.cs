@@ -11,9 +11,9 @@ namespace Ixralio.Launcher.Core;
 /// </summary>
 public sealed class FileDownloader
 {
-    private readonly HttpClient fp;
+    private readonly HttpClient _http;
 
-    public FileDownloader(HttpClient http) => fp = http;
+    public FileDownloader(HttpClient http) => _http = http;
 
     /// <summary>Resumes <paramref name="dest"/> from an existing partial download when the server honours Range, else downloads it from zero.</summary>
     public Task DownloadAsync(string url, string dest, long size, string sha256,
@@ -43,7 +43,7 @@ public sealed class FileDownloader
             if (existing > 0) req.Headers.Range = new RangeHeaderValue(existing, null);
             // Headers-only completion lets the body stream to disk instead of being buffered in
             // memory.
-            using var resp = await fp.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, ct);
+            using var resp = await _http.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, ct);
             resp.EnsureSuccessStatusCode();
             if (existing > 0 && resp.StatusCode != HttpStatusCode.PartialContent) // server ignored Range
             {

@@ -35,19 +35,19 @@ public static class GameCommand
 
         // From here on the order is fixed. It comes after the exe argument that only the runner
         // branch adds.
-        psi.ArgumentList.Add($"{Downloads.QueryPrefix}{featureLevel}");
-        // Display 0 selects the fullscreen-window mode. Any other value selects true fullscreen.
-        psi.ArgumentList.Add((int)s.Display == 0 ? Downloads.FullscreenWindowMode : Downloads.FullscreenMode);
-        psi.ArgumentList.Add($"{Downloads.ScreenWidthPrefix}{s.ResolutionX}");
-        psi.ArgumentList.Add($"{Downloads.ScreenHeightPrefix}{s.ResolutionY}");
-        psi.ArgumentList.Add($"{Downloads.AccessTokenPrefix}{token}");
-        psi.ArgumentList.Add($"{Downloads.InstanceIdPrefix}{instanceId}");
-        psi.ArgumentList.Add($"{Downloads.ClientIndexPrefix}{clientIndex}");
-        // Graphics 0 selects high. Every other value falls through to low.
-        psi.ArgumentList.Add((int)s.Graphics == 0 ? Downloads.GraphicsHighMode : Downloads.GraphicsLowMode);
+        psi.ArgumentList.Add($"{LaunchStrings.FeatureLevelPrefix}{featureLevel}");
+        // Windowed selects the fullscreen-window mode. Any other value selects true fullscreen.
+        psi.ArgumentList.Add(s.Display == DisplayMode.Windowed ? LaunchStrings.FullscreenWindowMode : LaunchStrings.FullscreenMode);
+        psi.ArgumentList.Add($"{LaunchStrings.ScreenWidthPrefix}{s.ResolutionX}");
+        psi.ArgumentList.Add($"{LaunchStrings.ScreenHeightPrefix}{s.ResolutionY}");
+        psi.ArgumentList.Add($"{LaunchStrings.AccessTokenPrefix}{token}");
+        psi.ArgumentList.Add($"{LaunchStrings.InstanceIdPrefix}{instanceId}");
+        psi.ArgumentList.Add($"{LaunchStrings.ClientIndexPrefix}{clientIndex}");
+        // DirectX11 selects high. Every other value falls through to low.
+        psi.ArgumentList.Add(s.Graphics == GraphicsApi.DirectX11 ? LaunchStrings.GraphicsHighMode : LaunchStrings.GraphicsLowMode);
         // Normalizing means a blank or unknown language still sends a code from the supported
         // list.
-        psi.ArgumentList.Add($"{Downloads.ClocalePrefix}{GameOptions.NormalizeLanguage(s.Language)}");
+        psi.ArgumentList.Add($"{LaunchStrings.ClocalePrefix}{GameOptions.NormalizeLanguage(s.Language)}");
         return psi;
     }
 }

@@ -10,7 +10,7 @@ public sealed class GameInstaller
     public Task<InstallOutcome> EnsureInstalledAsync(string versionUrl, string platformKey,
         string clientDir, string executableRelPath,
         IProgress<InstallProgress>? progress = null, CancellationToken ct = default)
-        => InstallFromManifestAsync(versionUrl, new[] { platformKey }, Downloads.OsVersionWindows,
+        => InstallFromManifestAsync(versionUrl, new[] { platformKey }, LaunchStrings.OsVersionWindows,
                                     clientDir, executableRelPath, progress, ct);
 
     public Task<InstallOutcome> EnsureAsync(string versionUrl, string build, PlatformInfo platform,
@@ -26,7 +26,7 @@ public sealed class GameInstaller
         IProgress<InstallProgress>? progress, CancellationToken ct)
     {
         bool installed = IsInstalled(clientDir, executableRelPath);
-        int localRev = GameInstaller.ReadLocalRevision(clientDir);
+        int localRev = ReadLocalRevision(clientDir);
 
         // A negative local revision on an installed client skips the manifest fetch entirely, so
         // no network call is made.
@@ -34,13 +34,13 @@ public sealed class GameInstaller
             return InstallOutcome.AlreadyInstalled; // no remote check: use what is there
 
         var manifest = await _http.GetFromJsonAsync<RemoteManifest>(manifestUrl, ct)
-                       ?? throw new InvalidOperationException(Downloads.InvalidManifestResponse);
+                       ?? throw new InvalidOperationException(LaunchStrings.InvalidManifestResponse);
 
         if (!installed)
         {
             // A fresh install always uses the base package and never applies patches.
-            var base0 = PackageSelector.Pick(manifest.BaseInstalls, platformKeys, osVersion, Downloads.KindInstallation).Item2;
-            await new PackageInstaller(_http).InstallAsync(base0, clientDir, progress, ct);
+            var basePackage = PackageSelector.Pick(manifest.BaseInstalls, platformKeys, osVersion, LaunchStrings.KindInstallation).Info;
+            await new PackageInstaller(_http).InstallAsync(basePackage, clientDir, progress, ct);
             // The revision is written only after the package installs. If that step throws, the
             // old revision stays and the next run retries.
             await SetLocalRevisionAsync(clientDir, manifest.BuildRevision, ct);
@@ -55,7 +55,7 @@ public sealed class GameInstaller
         // unchanged, so later runs check again.
         if (patch is null) return InstallOutcome.AlreadyInstalled;
 
-        await new PackageInstaller(_http).InstallAsync(patch.Value.Item2, clientDir, progress, ct);
+        await new PackageInstaller(_http).InstallAsync(patch.Value.Info, clientDir, progress, ct);
         await SetLocalRevisionAsync(clientDir, manifest.BuildRevision, ct);
         return InstallOutcome.Updated;
     }

@@ -11,18 +11,18 @@ public static class GameOptions
     /// </summary>
     public static readonly IReadOnlyList<GameLanguage> Languages = new[]
     {
-        new GameLanguage(Downloads.DefaultLanguageCode,  Downloads.EnglishLanguageName),
-        new GameLanguage(Downloads.KoreanLanguageCode,   Downloads.KoreanLanguageName),
-        new GameLanguage(Downloads.SimplifiedChineseLanguageCode, Downloads.SimplifiedChineseLanguageName),
-        new GameLanguage(Downloads.GermanLanguageCode,   Downloads.GermanLanguageName),
-        new GameLanguage(Downloads.ItalianLanguageCode,  Downloads.ItalianLanguageName),
-        new GameLanguage(Downloads.JapaneseLanguageCode, Downloads.JapaneseLanguageName),
-        new GameLanguage(Downloads.SpanishLanguageCode,  Downloads.SpanishLanguageName),
-        new GameLanguage(Downloads.PortugueseLanguageCode, Downloads.PortugueseLanguageName),
-        new GameLanguage(Downloads.ThaiLanguageCode,     Downloads.ThaiLanguageName),
-        new GameLanguage(Downloads.TurkishLanguageCode,  Downloads.TurkishLanguageName),
-        new GameLanguage(Downloads.IndonesianLanguageCode, Downloads.IndonesianLanguageName),
-        new GameLanguage(Downloads.FrenchLanguageCode,   Downloads.FrenchLanguageName),
+        new GameLanguage(LaunchStrings.DefaultLanguageCode,  LaunchStrings.EnglishLanguageName),
+        new GameLanguage(LaunchStrings.KoreanLanguageCode,   LaunchStrings.KoreanLanguageName),
+        new GameLanguage(LaunchStrings.SimplifiedChineseLanguageCode, LaunchStrings.SimplifiedChineseLanguageName),
+        new GameLanguage(LaunchStrings.GermanLanguageCode,   LaunchStrings.GermanLanguageName),
+        new GameLanguage(LaunchStrings.ItalianLanguageCode,  LaunchStrings.ItalianLanguageName),
+        new GameLanguage(LaunchStrings.JapaneseLanguageCode, LaunchStrings.JapaneseLanguageName),
+        new GameLanguage(LaunchStrings.SpanishLanguageCode,  LaunchStrings.SpanishLanguageName),
+        new GameLanguage(LaunchStrings.PortugueseLanguageCode, LaunchStrings.PortugueseLanguageName),
+        new GameLanguage(LaunchStrings.ThaiLanguageCode,     LaunchStrings.ThaiLanguageName),
+        new GameLanguage(LaunchStrings.TurkishLanguageCode,  LaunchStrings.TurkishLanguageName),
+        new GameLanguage(LaunchStrings.IndonesianLanguageCode, LaunchStrings.IndonesianLanguageName),
+        new GameLanguage(LaunchStrings.FrenchLanguageCode,   LaunchStrings.FrenchLanguageName),
     };
 
     /// <summary>
@@ -37,11 +37,11 @@ public static class GameOptions
     /// </summary>
     public static string NormalizeLanguage(string? code)
     {
-        if (string.IsNullOrWhiteSpace(code)) return Downloads.DefaultLanguageCode;
+        if (string.IsNullOrWhiteSpace(code)) return LaunchStrings.DefaultLanguageCode;
         // Traditional Chinese has no entry of its own and is mapped to Simplified Chinese.
-        if (code.Equals(Downloads.TraditionalChineseLanguageCode, StringComparison.OrdinalIgnoreCase))
-            return Downloads.SimplifiedChineseLanguageCode;
+        if (code.Equals(LaunchStrings.TraditionalChineseLanguageCode, StringComparison.OrdinalIgnoreCase))
+            return LaunchStrings.SimplifiedChineseLanguageCode;
         return Languages.FirstOrDefault(l => l.Code.Equals(code, StringComparison.OrdinalIgnoreCase))?.Code
-               ?? Downloads.DefaultLanguageCode;
+               ?? LaunchStrings.DefaultLanguageCode;
     }
 }

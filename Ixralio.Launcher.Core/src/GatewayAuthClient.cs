@@ -14,7 +14,7 @@ public sealed class GatewayAuthClient
         // HTTPS is required for any non-loopback host. Plain HTTP is accepted only for a local
         // endpoint.
         if (_endpoint.Scheme != Uri.UriSchemeHttps && !_endpoint.IsLoopback)
-            throw new InvalidOperationException(Downloads.InsecureGatewayUrl);
+            throw new InvalidOperationException(LaunchStrings.InsecureGatewayUrl);
     }
 
     public async Task<string> LoginAsync(
@@ -25,16 +25,16 @@ public sealed class GatewayAuthClient
         // Both 400 and 401 are reported as bad credentials.
         if (response.StatusCode is System.Net.HttpStatusCode.BadRequest
             or System.Net.HttpStatusCode.Unauthorized)
-            throw new UnauthorizedAccessException(Downloads.InvalidUsernameOrPassword);
+            throw new UnauthorizedAccessException(LaunchStrings.InvalidUsernameOrPassword);
         if (response.StatusCode == System.Net.HttpStatusCode.TooManyRequests)
-            throw new InvalidOperationException(Downloads.TooManyLoginAttempts);
+            throw new InvalidOperationException(LaunchStrings.TooManyLoginAttempts);
         // Any other non-success status throws here.
         response.EnsureSuccessStatusCode();
         var token = (await response.Content.ReadAsStringAsync(ct)).Trim();
         // The token must have exactly two dots, meaning three dot-separated segments. Anything
         // else is rejected.
         if (token.Count(c => c == '.') != 2)
-            throw new InvalidDataException(Downloads.MalformedGatewayToken);
+            throw new InvalidDataException(LaunchStrings.MalformedGatewayToken);
         return token;
     }
 }

@@ -13,9 +13,9 @@ namespace Ixralio.Launcher.Core;
 public static class Log
 {
     private static readonly object Gate = new();
-    private static string? Path;
+    private static string? FilePath;
 
-    public static string Dir => System.IO.Path.Combine(
+    public static string Dir => Path.Combine(
         Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ixralio", "Launcher");
 
     public static void Init(string context)
@@ -23,13 +23,13 @@ public static class Log
         try
         {
             Directory.CreateDirectory(Dir);
-            Path = System.IO.Path.Combine(Dir, "launcher.log");
-            var fi = new FileInfo(Path);
+            FilePath = Path.Combine(Dir, "launcher.log");
+            var fi = new FileInfo(FilePath);
             // Rotation keeps only one older file: launcher.log.1 is replaced, so earlier history
             // is lost. Size is checked only here, so one long session can grow past 5 MB.
             if (fi.Exists && fi.Length > 5 * 1024 * 1024)
             {
-                var old = System.IO.Path.Combine(Dir, "launcher.log.1");
+                var old = Path.Combine(Dir, "launcher.log.1");
                 try
                 {
                     // Separate catches let a failed delete still attempt the move. If the move
@@ -41,7 +41,7 @@ public static class Log
                 }
                 try
                 {
-                    File.Move(Path, old);
+                    File.Move(FilePath, old);
                 }
                 catch
                 {
@@ -50,10 +50,10 @@ public static class Log
         }
         catch
         {
-            Path = null; // logging unavailable — the app still has to run
+            FilePath = null; // logging unavailable — the app still has to run
         }
 
-        // This runs even when Path is null; Write then silently drops the line.
+        // This runs even when FilePath is null; Write then silently drops the line.
         Info($"{context} started pid={Environment.ProcessId} net={Environment.Version} os={Environment.OSVersion}");
     }
 
@@ -69,10 +69,10 @@ public static class Log
         try
         {
             var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{level}] t{Environment.CurrentManagedThreadId} {msg}";
-            if (Path is null) return;
+            if (FilePath is null) return;
             // Gate only serialises appends from threads of this process.
             lock (Gate)
-                File.AppendAllText(Path, line + Environment.NewLine, Encoding.UTF8);
+                File.AppendAllText(FilePath, line + Environment.NewLine, Encoding.UTF8);
         }
         catch
         {

@@ -161,7 +161,7 @@ public class InstallRulesTests
 
         var error = await Assert.ThrowsAsync<IOException>(() => sync.SyncAsync(manifest, client));
 
-        Assert.Equal((10L, 5L), ((long)error.Data[LauncherMessages.DiskFull4]!, (long)error.Data[LauncherMessages.DiskFull5]!));
+        Assert.Equal((10L, 5L), ((long)error.Data[LauncherMessages.RequiredBytesKey]!, (long)error.Data[LauncherMessages.AvailableBytesKey]!));
         Assert.Empty(handler.Requests);
     }
 

@@ -18,8 +18,8 @@ public class LaunchRulesTests
         await Assert.ThrowsAsync<InvalidDataException>(() => Gateway(HttpStatusCode.OK, "a.b").LoginAsync("u", "p"));
         await Assert.ThrowsAsync<HttpRequestException>(() => Gateway(HttpStatusCode.InternalServerError).LoginAsync("u", "p"));
 
-        Assert.Equal(Downloads.InvalidUsernameOrPassword, bad.Message);
-        Assert.Equal(Downloads.TooManyLoginAttempts, busy.Message);
+        Assert.Equal(LaunchStrings.InvalidUsernameOrPassword, bad.Message);
+        Assert.Equal(LaunchStrings.TooManyLoginAttempts, busy.Message);
         Assert.Equal("a.b.c", await Gateway(HttpStatusCode.OK, " a.b.c\n").LoginAsync("u", "p"));
     }
 

@@ -4,10 +4,10 @@ namespace Ixralio.Launcher.Core;
 /// Fixed strings of the install and launch path: the game's argument prefixes and modes, the
 /// language codes and native names, platform and package values, and the error messages.
 /// </summary>
-public static class Downloads
+public static class LaunchStrings
 {
     // Game arguments, in GameCommand's order.
-    public const string QueryPrefix = "-featurelevel=";
+    public const string FeatureLevelPrefix = "-featurelevel=";
     public const string FullscreenWindowMode = "-fullscreenmode=window";
     public const string FullscreenMode = "-fullscreenmode=fullscreen";
     public const string ScreenWidthPrefix = "-screenwidth=";
