@@ -145,7 +145,7 @@ public static class GamePrerequisites
             }
             // Hashing reads to the end, so the returned stream is positioned at the end of the
             // file.
-            var hash = await System.Security.Cryptography.SHA256.HashDataAsync(file);
+            var hash = await SHA256.HashDataAsync(file);
             if (!Convert.ToHexString(hash).Equals(p.Sha256, StringComparison.OrdinalIgnoreCase))
             {
                 throw new InvalidDataException(p.Id + " hash mismatch.");

@@ -38,10 +38,10 @@ public sealed class HomeView : Grid
         Grid.SetRow(bottom, 2);
         Children.Add(bottom);
 
-        // Every text is built from translation keys, so a language change re-runs Rethrow to
+        // Every text is built from translation keys, so a language change re-runs Redraw to
         // redraw them all.
-        LanguageManager.LanguageChanged += (_, _) => Rethrow();
-        Rethrow();
+        LanguageManager.LanguageChanged += (_, _) => Redraw();
+        Redraw();
     }
 
     private static Control BuildHero() => new HeroBanner();
@@ -125,7 +125,7 @@ public sealed class HomeView : Grid
         return Palette.Card(inner, null, new Thickness(22, 16, 12, 8));
     }
 
-    private void Rethrow()
+    private void Redraw()
     {
         _updateButton.Content = LanguageManager.Translate(_updateRunning ? LanguageManager.RefreshingInfo : LanguageManager.Refresh);
         // Update is blocked only while a transfer is actively running, retrying or pausing.
@@ -204,7 +204,7 @@ public sealed class HomeView : Grid
     public void SetUpdating(bool value)
     {
         _updateRunning = value;
-        Rethrow();
+        Redraw();
     }
 
     private bool AnyRunning => _runningSlots.Any(r => r);
@@ -216,25 +216,25 @@ public sealed class HomeView : Grid
     public void SetOnline(int? online)
     {
         _online = online;
-        Rethrow();
+        Redraw();
     }
 
     public void SetGameInstalled(bool installed)
     {
         _gameInstalled = installed;
-        Rethrow();
+        Redraw();
     }
 
     public void SetRepairAvailable(bool available)
     {
         _repairAvailable = available;
-        Rethrow();
+        Redraw();
     }
 
     public void SetStatusKey(string key)
     {
         _statusKey = key;
-        Rethrow();
+        Redraw();
     }
 
     public void SetRunning(int slot, bool running)
@@ -242,7 +242,7 @@ public sealed class HomeView : Grid
         // A slot outside 1..Slots throws IndexOutOfRangeException here.
         _runningSlots[slot - 1] = running;
         _slotButtons[slot - 1].IsEnabled = !running;
-        Rethrow();
+        Redraw();
         // Any non-None transfer state returns before the idle and sweep logic below, leaving the
         // bar as SetTransferState and SetStatus left it.
         if (_transferState != TransferViewState.None)
@@ -328,7 +328,7 @@ public sealed class HomeView : Grid
     /// <summary>Flips the visible sync controls.</summary>
     public void SetTransferState(TransferViewState state)
     {
-        // Repeating the current state does nothing: no status key change and no Rethrow.
+        // Repeating the current state does nothing: no status key change and no Redraw.
         if (_transferState == state) return;
         _transferState = state;
         if (state is TransferViewState.Paused or TransferViewState.Failed)
@@ -351,7 +351,7 @@ public sealed class HomeView : Grid
         {
             _statusKey = LanguageManager.HomePaused;
         }
-        Rethrow();
+        Redraw();
     }
 
     /// <summary>Shows a verifying status with a spinning progress bar.</summary>

@@ -36,7 +36,7 @@ public static class InfoViews
         CreateNumberedCard(1),
         CreateNumberedCard(2),
         CreateNumberedCard(3),
-        CommBtn(StringTable.GetString109(), StringTable.GetString110(), false));
+        LinkButton(StringTable.GetString109(), StringTable.GetString110(), false));
 
     public static Control Community()
     {
@@ -48,8 +48,8 @@ public static class InfoViews
             Margin = new Thickness(0, 6, 0, 0),
             Children =
             {
-                CommBtn(StringTable.GetString111(), StringTable.GetString112(), true),
-                CommBtn(StringTable.GetString113(), StringTable.GetString114(), false),
+                LinkButton(StringTable.GetString111(), StringTable.GetString112(), true),
+                LinkButton(StringTable.GetString113(), StringTable.GetString114(), false),
             }
         };
         var inner = new StackPanel { Spacing = 6 };
@@ -62,7 +62,7 @@ public static class InfoViews
     /// label is a key, not display text: it is translated now and again on every LanguageChanged.
     /// url is opened untranslated.
     /// </summary>
-    private static Button CommBtn(string label, string url, bool primary)
+    private static Button LinkButton(string label, string url, bool primary)
     {
         var b = Palette.Btn(LanguageManager.Translate(label), primary, 38, 10);
         b.HorizontalAlignment = HorizontalAlignment.Left;
@@ -83,10 +83,9 @@ public static class InfoViews
     {
         // Card keys are built by concatenation. For example, number 2 gives GetString123 + "2" +
         // GetString124, and the title and body keys differ only in their suffix.
-        var t = Palette.Loc(StringTable.GetString123() + number + StringTable.GetString124(), 9, Palette.Accent, true);
         var sp = new StackPanel { Spacing = 4, Children =
         {
-            t,
+            Palette.Loc(StringTable.GetString123() + number + StringTable.GetString124(), 9, Palette.Accent, true),
             Palette.Loc(StringTable.GetString123() + number + StringTable.GetString125(), 12, null, true),
             Palette.Loc(StringTable.GetString123() + number + StringTable.GetString126(), 10, Palette.TextSecondary),
         }};

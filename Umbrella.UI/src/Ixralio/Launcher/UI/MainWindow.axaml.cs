@@ -39,7 +39,7 @@ public partial class MainWindow : Window
 
     private bool gameOperationBusy;
 
-    private readonly Ixralio.Launcher.Core.LauncherConfig config;
+    private readonly LauncherConfig config;
     private readonly UserSettings settings = SettingsStore.Load();
     private readonly HomeView home;
     private readonly Control[] views;
@@ -47,7 +47,7 @@ public partial class MainWindow : Window
     private readonly TextBlock[] navGlyphs = new TextBlock[6];
     private readonly TextBlock[] navLabels = new TextBlock[6];
     private readonly Border sidebar;
-    private readonly TextBlock loadout = Palette.Text(StringTable.GetString15(), 9, Palette.TextMuted);
+    private readonly TextBlock versionLine = Palette.Text(StringTable.GetString15(), 9, Palette.TextMuted);
     private readonly TransitioningContentControl pager = new()
     {
         PageTransition = new CrossFade(TimeSpan.FromMilliseconds(180)),
@@ -55,7 +55,7 @@ public partial class MainWindow : Window
     private bool gameInstalled = true;
     private readonly Dictionary<int, int> slotPids = new();
 
-    private static readonly string RidTag = Ixralio.Launcher.Core.PlatformInfo.Detect().ToString();
+    private static readonly string RidTag = PlatformInfo.Detect().ToString();
     private readonly CancellationTokenSource lifetimeCts = new();
 
     public MainWindow()
@@ -118,7 +118,7 @@ public partial class MainWindow : Window
         Grid.SetColumn(contentBorder, 1);
         root.Children.Add(contentBorder);
         Content = root;
-        RefreshLoadout();
+        RefreshVersionLine();
         LanguageManager.LanguageChanged += OnLanguageChanged;
         // Must run after BuildSidebar, because NavTo restyles navButtons.
         NavTo(0);
@@ -127,7 +127,7 @@ public partial class MainWindow : Window
         this.GetObservable(ActualTransparencyLevelProperty)
             .Subscribe(new AnonymousObserver<WindowTransparencyLevel>(OnTransparencyChanged));
         KeyDown += Window_KeyDown;
-        _ = CheckRunningAsync();
+        _ = ReportPresenceAsync();
         Opened += OnOpened;
         Opened += OnOpenedStartPolling;
         PointerPressed += OnPointerPressed;
@@ -189,23 +189,21 @@ public partial class MainWindow : Window
                 Cursor = new Cursor(StandardCursorType.Hand),
             };
             button.Transitions = new Transitions { new BrushTransition { Property = Button.BackgroundProperty, Duration = TimeSpan.FromMilliseconds(150) } };
-            var b = button;
             navButtons[i] = button;
-            AutomationProperties.SetName(b, LanguageManager.Translate(texts[i]));
-            b.Click += (_, _) => NavTo(index);
-            stack.Children.Add(b);
+            AutomationProperties.SetName(button, LanguageManager.Translate(texts[i]));
+            button.Click += (_, _) => NavTo(index);
+            stack.Children.Add(button);
         }
         var footerStack = new StackPanel
         {
             Margin = new Thickness(24, 0, 20, 18),
             VerticalAlignment = VerticalAlignment.Bottom, Spacing = 3,
         };
-        footerStack.Children.Add(loadout);
+        footerStack.Children.Add(versionLine);
         footerStack.Children.Add(Palette.Loc("ignore_user", 8, Palette.TextMuted, false));
-        var footer = footerStack;
         var sideBorder = new Border { Background = Palette.SidebarGlass };
         var sideGrid = new Grid();
-        sideGrid.Children.Add(stack); sideGrid.Children.Add(footer);
+        sideGrid.Children.Add(stack); sideGrid.Children.Add(footerStack);
         sideBorder.Child = sideGrid;
         return sideBorder;
     }
@@ -298,9 +296,9 @@ public partial class MainWindow : Window
         }
     }
 
-    private void RefreshLoadout()
+    private void RefreshVersionLine()
     {
-        loadout.Text = string.Format(LanguageManager.Translate(StringTable.GetString143()), ReadClientVersion())
+        versionLine.Text = string.Format(LanguageManager.Translate(StringTable.GetString143()), ReadClientVersion())
             + StringTable.GetCachedString1526() + RidTag;
     }
 
@@ -316,7 +314,7 @@ public partial class MainWindow : Window
         }
     }
 
-    private async Task CheckRunningAsync()
+    private async Task ReportPresenceAsync()
     {
         string? endpoint = config.Endpoints.PresenceUrl;
         if (string.IsNullOrWhiteSpace(endpoint)) return;
@@ -485,7 +483,7 @@ public partial class MainWindow : Window
             SyncResult result = await RunTransferAsync(ct => flow.SyncClientAsync(true, progress, ct),
                 StringTable.GetCachedString1671(), RepairAsync);
             Log.Info($"{StringTable.GetCachedString1672()}{result.Downloaded}{StringTable.GetCachedString1673()}{result.BytesDownloaded}{StringTable.GetCachedString1674()}");
-            RefreshLoadout();
+            RefreshVersionLine();
             home.SetStatus(LanguageManager.Translate(StringTable.CachedString925()), 100);
         }
         catch (OperationCanceledException) when (lifetimeCts.IsCancellationRequested || transferPausing) { }
@@ -754,10 +752,10 @@ public partial class MainWindow : Window
         // Starts once, even if Opened fires again, and only on Windows.
         if (updatePollStarted || !OperatingSystem.IsWindows()) return;
         updatePollStarted = true;
-        _ = RunPatchAsync();
+        _ = PollLauncherUpdatesAsync();
     }
 
-    private async Task RunPatchAsync()
+    private async Task PollLauncherUpdatesAsync()
     {
         TimeSpan interval = TimeSpan.FromMinutes(30);
         using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false })
@@ -830,9 +828,9 @@ public partial class MainWindow : Window
             var progress = CreateInstallProgress();
             home.SetStatus(LanguageManager.Translate("ui.launch.status.preparing-engine"));
             settings.Game.Language = SettingsStore.LangArg(settings.Language);
-            int profileSlot = config.Game.ClientIndexFor(slot);
+            int clientIndex = config.Game.ClientIndexFor(slot);
             Log.Info($"{StringTable.GetCachedString1533()}{slot}{StringTable.GetCachedString1658()}{gameInstalled}"
-                + $"{StringTable.GetCachedString1659()}{config.Game.UseEngine}{StringTable.GetCachedString1660()}{profileSlot}"
+                + $"{StringTable.GetCachedString1659()}{config.Game.UseEngine}{StringTable.GetCachedString1660()}{clientIndex}"
                 + $"{StringTable.GetCachedString1661()}{settings.Build}");
             if (!gameInstalled)
             {
@@ -851,7 +849,7 @@ public partial class MainWindow : Window
             else if (config.Game.UseEngine && OperatingSystem.IsWindows())
             {
                 var flowEngine = new LaunchFlow(config, httpClient)
-                { ClientDirOverride = new LaunchFlow(config, httpClient).ClientFolderFor(profileSlot) };
+                { ClientDirOverride = new LaunchFlow(config, httpClient).ClientFolderFor(clientIndex) };
                 (string execFull, _) = await RunTransferAsync(ct => flowEngine.EnsureClientAsync(settings.Build, progress, ct), StringTable.GetCachedString1663(), () => StartAsync(slot));
                 CrashRoutingUi.Apply(flowEngine.ClientDir, CrashRoutingUi.ResolveUrl(), Log.Info);
                 PortableClientRuntime.EnsureParentPath(execFull);
@@ -865,14 +863,14 @@ public partial class MainWindow : Window
                 slotPids[slot] = enginePid;
                 SlotState.Register(slot, enginePid);
                 WatchSlot(slot, enginePid);
-                RefreshLoadout();
+                RefreshVersionLine();
                 home.SetStatus(LanguageManager.Translate("ui.launch.toast.launched"), 100);
             }
             else
             {
                 var flow = new LaunchFlow(config, httpClient)
-                { ClientDirOverride = new LaunchFlow(config, httpClient).ClientFolderFor(profileSlot) };
-                ProcessStartInfo start = await RunTransferAsync(ct => flow.PrepareAsync(settings.Build, profileSlot, settings.Game, progress, ct, null), StringTable.GetCachedString1663(), () => StartAsync(slot));
+                { ClientDirOverride = new LaunchFlow(config, httpClient).ClientFolderFor(clientIndex) };
+                ProcessStartInfo start = await RunTransferAsync(ct => flow.PrepareAsync(settings.Build, clientIndex, settings.Game, progress, ct, null), StringTable.GetCachedString1663(), () => StartAsync(slot));
                 CrashRoutingUi.Apply(flow.ClientDir, CrashRoutingUi.ResolveUrl(), Log.Info);
                 PortableClientRuntime.EnsureParentPathInGameBin(start.WorkingDirectory);
                 // Snapshot of matching processes before launch, so the claim can leave out
@@ -890,7 +888,7 @@ public partial class MainWindow : Window
                 // Exited is raised off the UI thread, so handling is posted back. It fires for the
                 // started process, not for the claimed game pid.
                 process.Exited += (_, _) => Dispatcher.UIThread.Post(() => HandleLauncherExit(slot, startedUtc));
-                RefreshLoadout();
+                RefreshVersionLine();
                 home.SetStatus(LanguageManager.Translate("ui.launch.toast.launched"), 100);
             }
         }
@@ -979,7 +977,7 @@ public partial class MainWindow : Window
         }
     }
 
-    private void OnLanguageChanged(object? sender, EventArgs e) => RefreshLoadout();
+    private void OnLanguageChanged(object? sender, EventArgs e) => RefreshVersionLine();
 
     private void OnTransparencyChanged(WindowTransparencyLevel level)
     {
