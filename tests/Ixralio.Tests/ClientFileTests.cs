@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Ixralio.Tests;
 
-/// <summary>Client.ini, crash routing and slot saves: the client-folder rewrites under jobs 1, 3 and 5.</summary>
+/// <summary>Client.ini, crash routing and slot saves: the client-folder rewrites.</summary>
 public class ClientFileTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Ixralio.Tests;
 
-/// <summary>Package choice, verified install and the download and manifest rules under jobs 1, 2 and 4.</summary>
+/// <summary>Package choice, verified install and the download and manifest rules.</summary>
 public class InstallRulesTests
 {
     private static Dictionary<string, PackageInfo> Packages(params (string Key, string MinOs)[] entries) =>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Ixralio.Tests;
 
-/// <summary>Jobs 1-4 through the --launch start and LaunchFlow, the way MainWindow and StartupRunner join it.</summary>
+/// <summary>Install, patch, repair and launch through the --launch start and LaunchFlow, the way MainWindow and StartupRunner join it.</summary>
 public class LaunchFlowTests
 {
     private readonly GameServers _servers = new();

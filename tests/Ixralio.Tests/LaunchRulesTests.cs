@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Ixralio.Tests;
 
-/// <summary>The gateway, the game's argument list, presence, the slot registry and the log (jobs 3, 6, 10, 14).</summary>
+/// <summary>The gateway, the game's argument list, presence, the slot registry and the log.</summary>
 public class LaunchRulesTests
 {
     private static GatewayAuthClient Gateway(HttpStatusCode status, string body = "") =>
