@@ -85,7 +85,7 @@ public sealed class HomeView : Grid
             slotGrid.Children.Add(slotButton);
         }
 
-        var logsButton = _logsButton = new Button
+        _logsButton = new Button
         {
             Padding = new Thickness(10, 4),
             FontSize = 10,
@@ -95,7 +95,7 @@ public sealed class HomeView : Grid
             CornerRadius = new CornerRadius(2),
             BorderThickness = new Thickness(0)
         };
-        logsButton.Click += (_, _) => LogsClicked?.Invoke();
+        _logsButton.Click += (_, _) => LogsClicked?.Invoke();
 
         var stack = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto") };
         stack.Children.Add(Palette.Loc(LanguageManager.Slots, 12, null, true));
@@ -110,7 +110,7 @@ public sealed class HomeView : Grid
         _repairButton.Click += (_, _) => RepairClicked?.Invoke();
         topActions.Children.Add(_repairButton);
         topActions.Children.Add(_updateButton);
-        topActions.Children.Add(logsButton);
+        topActions.Children.Add(_logsButton);
         Grid.SetColumn(topActions, 1);
         stack.Children.Add(topActions);
 
