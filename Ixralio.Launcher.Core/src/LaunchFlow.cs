@@ -71,7 +71,7 @@ public sealed class LaunchFlow
         if (ApplyServerInfoUrl && !string.IsNullOrWhiteSpace(_config.ServerInfoUrl))
             ClientIni.SetServerInfoUrl(ClientDir, Uri.TryCreate(_config.ServerInfoUrl, UriKind.Absolute, out var server)
                 ? server.Authority : _config.ServerInfoUrl);
-        if (_config.Game.IndexExecutable.TryGetValue(clientIndex.ToString(), out var custom) && !string.IsNullOrWhiteSpace(custom))
+        if (_config.Game.IndexExecutableFor(clientIndex) is { } custom)
             exe = Path.GetFullPath(Path.Combine(ClientDir, custom));
 
         string token = "", instanceId = "";

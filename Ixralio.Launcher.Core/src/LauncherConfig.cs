@@ -65,6 +65,10 @@ public sealed class LauncherConfig
         /// <summary>The executable for a platform key such as "live-windows-x64", else the default.</summary>
         public string ExecutableFor(string build, string platformId) =>
             Executables.TryGetValue(platformId, out var exe) && !string.IsNullOrWhiteSpace(exe) ? exe : Executable;
+
+        /// <summary>The executable set for one client index, or null when it has none.</summary>
+        public string? IndexExecutableFor(int clientIndex) =>
+            IndexExecutable.TryGetValue(clientIndex.ToString(), out var exe) && !string.IsNullOrWhiteSpace(exe) ? exe : null;
     }
 
     /// <summary>

@@ -232,13 +232,9 @@ public partial class MainWindow : Window
         for (int slot = 1; slot <= config.Game.SlotCount; slot++)
         {
             int clientIndex = config.Game.ClientIndexFor(slot);
-            string? folder = flow.ClientFolderFor(clientIndex);
-            string clientDir = folder != null
-                ? Path.GetFullPath(Path.IsPathRooted(folder) ? folder : Path.Combine(AppContext.BaseDirectory, folder))
-                : flow.ClientDir;
-            string executable = config.Game.ExecutableFor(settings.Build, PlatformId.Current(settings.Build));
-            if (config.Game.IndexExecutable.TryGetValue(clientIndex.ToString(), out string? custom) && !string.IsNullOrWhiteSpace(custom))
-                executable = custom;
+            string clientDir = new LaunchFlow(config, httpClient) { ClientDirOverride = flow.ClientFolderFor(clientIndex) }.ClientDir;
+            string executable = config.Game.IndexExecutableFor(clientIndex)
+                ?? config.Game.ExecutableFor(settings.Build, PlatformId.Current(settings.Build));
             string exePath = Path.Combine(clientDir, executable.Replace('/', Path.DirectorySeparatorChar));
             string sidecar = Path.Combine(Path.GetDirectoryName(exePath) ?? clientDir, StringTable.GetCachedString1499());
             string logPath = Path.Combine(clientDir, StringTable.GetCachedString1500(), StringTable.GetCachedString1501(),
